@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Web;
+using ServiceStack;
 using ServiceStack.Text;
 using ObmeTo.Models;
 using log4net;
@@ -224,10 +225,10 @@ namespace ObmeTo
                          var entryOne = ussdRepository.FindUssdEntry(ussdSession.UserSession).EntryOne ;
                          if(entryOne.Equals("Man", StringComparison.OrdinalIgnoreCase))
                          {
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetMaleDescription(int.Parse(ussdRequest.Message)), 4);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(int.Parse(ussdRequest.Message)), 4);
                          }
                          else if(entryOne.Equals("Woman", StringComparison.OrdinalIgnoreCase)) {
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetFemaleDescription(int.Parse(ussdRequest.Message)), 4);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(ussdRequest.Message)), 4);
                          }
                       }
 
@@ -256,10 +257,10 @@ namespace ObmeTo
                         var entryOne = ussdRepository.FindUssdEntry(ussdSession.UserSession).EntryOne;
                          if( entryOne.Equals("Man", StringComparison.OrdinalIgnoreCase))
                          {                           
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetMaleDescription(int.Parse(ussdRequest.Message)),eo);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(int.Parse(ussdRequest.Message)),eo);
                          }else if( entryOne.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                          {                           
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetFemaleDescription(int.Parse(ussdRequest.Message)),eo);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(ussdRequest.Message)),eo);
                          }
                       }
 

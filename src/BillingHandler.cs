@@ -1,4 +1,5 @@
 using System.Web;
+using ServiceStack;
 using ServiceStack.Text;
 using ObmeTo.Models;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using ObmeTo.Models;
+using ServiceStack;
 using ServiceStack.Text;
 using System.Configuration;
 using log4net;

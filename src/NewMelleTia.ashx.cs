@@ -3,6 +3,7 @@ using System.Web;
 using ObmeTo.Models;
 using log4net;
 using System.Configuration;
+using ServiceStack;
 using ServiceStack.Text;
 using Elmah;
 
@@ -312,11 +313,11 @@ namespace ObmeTo
                                 // three; any other value stores nothing.
                                 if (initGender.Equals("Man", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, Operations.GetMaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(int.Parse(request.Message)), 4);
                                 }
                                 else if (initGender.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, Operations.GetFemaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(request.Message)), 4);
                                 }
                             }
 
@@ -349,11 +350,11 @@ namespace ObmeTo
 
                                 if (initGender.Equals("Man", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, Operations.GetMaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(int.Parse(request.Message)), 4);
                                 }
                                 else if (initGender.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, Operations.GetFemaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(request.Message)), 4);
                                 }
                             }
 
@@ -395,11 +396,11 @@ namespace ObmeTo
 
                                 if (initGender.Equals("Man", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, Operations.GetMaleDescription(int.Parse(request.Message)), entryNumber);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(int.Parse(request.Message)), entryNumber);
                                 }
                                 else if (initGender.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, Operations.GetFemaleDescription(int.Parse(request.Message)), entryNumber);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(request.Message)), entryNumber);
                                 }
 
                             }

@@ -4,6 +4,7 @@ using System.Web;
 using System.Configuration;
 using log4net;
 using log4net.Config;
+using ServiceStack;
 using ServiceStack.Text;
 using ObmeTo.Models;
 using Elmah;

@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Net;
 using System.Web;
 using log4net;
+using ServiceStack;
 using ServiceStack.Text;
 using ObmeTo.Models;
 using Elmah;
