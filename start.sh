@@ -12,7 +12,7 @@ if [ ! -f src/App_Data/ObmeTo.sdf ]; then
     sqlite3 src/App_Data/ObmeTo.sdf < stubs/sample-data.sql
 fi
 trap 'trap - EXIT INT TERM; kill 0' EXIT INT TERM
-mono stubs/Platform/bin/Platform.exe http://127.0.0.1:8090/ .run/records &
+mono stubs/Platform/bin/Platform.exe http://127.0.0.1:8090/ .run/records src/Web.config stubs/feed &
 fastcgi-mono-server4 /applications=/:"$top/src/" /socket=tcp:127.0.0.1:9000 &
 nginx -p "$top/" -e .run/nginx-error.log -c "$top/nginx.conf" &
 wait

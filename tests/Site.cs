@@ -89,7 +89,7 @@ namespace ObmeTo.Tests
 
         public static string Send(string handler, string body, string method = "POST")
         {
-            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8080/" + handler + ".ashx");
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8080/" + (handler.Contains(".ashx") ? handler : handler + ".ashx"));
             request.Method = method;
             if (method == "POST")
             {
@@ -100,6 +100,22 @@ namespace ObmeTo.Tests
             using (var response = (HttpWebResponse)request.GetResponse())
             using (var reader = new StreamReader(response.GetResponseStream()))
                 return reader.ReadToEnd();
+        }
+
+        /// <summary>
+        /// Posts a feed document to BillingHandler.ashx for the method.
+        /// </summary>
+        public static string Bill(string method, string document)
+        {
+            return Send("BillingHandler.ashx?method=" + method, document);
+        }
+
+        /// <summary>
+        /// Sets the SMS gateway stand-in to "accept" or back to "unpaid".
+        /// </summary>
+        public static void Gateway(string mode)
+        {
+            new WebClient().UploadString("http://127.0.0.1:8090/sms/mode", mode);
         }
 
         public static Reply Post(string handler, string sessionId, string type, string message, string mobile = "233240000000")

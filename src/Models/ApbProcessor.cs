@@ -78,8 +78,7 @@ namespace ObmeTo.Models
         /// <param name="method">The method.</param>
         public void ProcessNews(String data, string method)
         {
-            // XElement.Load(string) treats data as a file path or URI to fetch, not as XML text.
-            var doc = XElement.Load(data);
+            var doc = XElement.Parse(data);
             var results = from x in doc.Descendants("newsItem") select x;
 
             var billList = new List<NewsObject>();
@@ -137,7 +136,7 @@ namespace ObmeTo.Models
         /// <param name="method">The method.</param>
         public void ProcessHeadlines(String data, string method)
         {
-            var doc = XElement.Load(data);
+            var doc = XElement.Parse(data);
             var results = from x in doc.Descendants("headline") select x;
 
             var billList = new List<NewsObject>();
@@ -183,11 +182,16 @@ namespace ObmeTo.Models
                 
                 var type = (string)result.Attribute("type");
 
-                // Only upcoming ("future") matches are stored. Events and comments are later
-                // accepted only for matches found through FindMatch.
+                // Only upcoming ("future") matches are stored, each once. Events and comments are
+                // later accepted only for matches found through FindMatch.
                 if (type.Equals("future", StringComparison.OrdinalIgnoreCase))
                 {
                     var id = (int)result.Attribute("id");
+                    if (this.ussdRepository.FindMatch(id) != null)
+                    {
+                        continue;
+                    }
+
                     // First() throws if the match has no homeTeam element. A missing name element
                     // yields null through the string cast.
                     var homeName = (string)result.Descendants("homeTeam").Select(x => x.Element(XName.Get("name"))).First();
@@ -211,7 +215,7 @@ namespace ObmeTo.Models
         /// <param name="method">The method.</param>
         public void ProcessEvents(string data, string method)
         {
-            var doc = XElement.Load(data);
+            var doc = XElement.Parse(data);
             var results = from x in doc.Descendants("event") select x;
 
             var billList = new List<NewsObject>();
@@ -266,7 +270,7 @@ namespace ObmeTo.Models
         /// <param name="method">The method.</param>
         public void ProcessComments(string data, string method)
         {
-            var doc = XElement.Load(data);
+            var doc = XElement.Parse(data);
             var results = from x in doc.Descendants("comment") select x;
 
             var billList = new List<NewsObject>();
@@ -305,7 +309,7 @@ namespace ObmeTo.Models
         public void ProcessPictures(String data, string method)
         {
             // Pictures without a matchId attribute are ignored.
-            XElement doc = XElement.Load(data);
+            XElement doc = XElement.Parse(data);
             var results = from x in doc.Descendants("picture") select x;
 
             var billList = new List<NewsObject>();
@@ -621,10 +625,8 @@ namespace ObmeTo.Models
 
                 try
                 {
-                    string getRequest = string.Format("http://sms-gateway.example/mockapi/myhandler.ashx?from={0}&to={1}&text={2}&clientId={3}", sender, phone, msg, clientId);
-                    
                     var req = new WebClient();
-                    req.DownloadData(getRequest);
+                    req.DownloadData(urlString);
 
                     successful = true;
                 }
@@ -691,7 +693,7 @@ namespace ObmeTo.Models
         }
 
         /// <summary>
-        /// Shortens a Url using Googles Shortener
+        /// Shortens a Url through the shortener at the ShortenUrl setting
         /// </summary>
         /// <param name="url">
         /// URL to shorten
@@ -701,14 +703,13 @@ namespace ObmeTo.Models
         /// </returns>
         public static string Shorten(string url)
         {
-            const string Api = "https://www.googleapis.com/urlshortener/v1/url?key=YOUR_API_KEY";
+            string Api = ConfigurationManager.AppSettings["ShortenUrl"];
 
             var request = "{\"longUrl\": \"" + url + "\"}";
             // The long URL is the fallback. Any exception below is swallowed and this value is
             // returned unchanged.
             string shortenedUrl = url;
 
-            // https://developers.google.com/url-shortener/v1/getting_started
             var req = (HttpWebRequest)WebRequest.Create(Api);
             try
             {
@@ -873,7 +874,7 @@ namespace ObmeTo.Models
             string apiKey = ConfigurationManager.AppSettings["ApbKey"];
             string sec = ConfigurationManager.AppSettings["ApbSecret"];
 
-            var url = @"http://live.sportslocker.mobi/api.php";
+            var url = ConfigurationManager.AppSettings["ApbUrl"];
             // This string includes the secret and is only hashed. The secret itself is never
             // placed in the request URL.
             var pathStr = string.Format("api_key={0}&method={1}&tbsec={2}", apiKey, method, sec);

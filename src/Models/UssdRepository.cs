@@ -230,7 +230,7 @@ namespace ObmeTo.Models
 
             public ApbMatch FindMatch(int matchId)
             {
-                return context.ApbMatches.SingleOrDefault(x => x.ApbMacthId == matchId);
+                return context.ApbMatches.SingleOrDefault(x => x.MatchId == matchId);
             }
         #endregion
 

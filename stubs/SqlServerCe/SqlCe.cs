@@ -208,7 +208,18 @@ namespace System.Data.SqlServerCe
         public override DateTime GetDateTime(int ordinal) { return inner.GetDateTime(ordinal); }
         public override decimal GetDecimal(int ordinal) { return inner.GetDecimal(ordinal); }
         public override double GetDouble(int ordinal) { return inner.GetDouble(ordinal); }
-        public override Type GetFieldType(int ordinal) { return inner.GetFieldType(ordinal); }
+
+        /// <summary>
+        /// SQLite keeps every integer as Int64, where the mapped columns are SQL Server int; LINQ to
+        /// SQL buffers an open reader into a DataTable of these types (GetSchemaTable below) and
+        /// reads it with GetInt32.
+        /// </summary>
+        public override Type GetFieldType(int ordinal)
+        {
+            var type = inner.GetFieldType(ordinal);
+            return type == typeof(long) ? typeof(int) : type;
+        }
+
         public override float GetFloat(int ordinal) { return inner.GetFloat(ordinal); }
         public override Guid GetGuid(int ordinal) { return inner.GetGuid(ordinal); }
         public override short GetInt16(int ordinal) { return inner.GetInt16(ordinal); }
@@ -224,6 +235,13 @@ namespace System.Data.SqlServerCe
         public override bool Read() { return inner.Read(); }
         public override IEnumerator GetEnumerator() { return inner.GetEnumerator(); }
         public override void Close() { inner.Close(); }
-        public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }
+
+        public override DataTable GetSchemaTable()
+        {
+            var table = inner.GetSchemaTable();
+            foreach (DataRow row in table.Rows)
+                row[SchemaTableColumn.DataType] = GetFieldType((int)row[SchemaTableColumn.ColumnOrdinal]);
+            return table;
+        }
     }
 }
