@@ -15,6 +15,22 @@ namespace ObmeTo.Tests
                 .Select(g => g.Key + " x" + g.Count()).OrderBy(x => x).ToArray();
         }
 
+        /// <summary>
+        /// Bills with the SMS gateway stand-in set to accept, and sets it back to unpaid.
+        /// </summary>
+        private static void BillAccepted(string method, string document)
+        {
+            Site.Gateway("accept");
+            try
+            {
+                Site.Bill(method, document);
+            }
+            finally
+            {
+                Site.Gateway("unpaid");
+            }
+        }
+
         private static string[] Content(int itemId, string method)
         {
             return Site.Rows("SELECT Data FROM ApbContent WHERE ItemId = @p0 AND ItemDesc = @p1", itemId, method).Select(r => (string)r["Data"]).ToArray();
@@ -34,16 +50,8 @@ namespace ObmeTo.Tests
         [Fact]
         public void GetNewsBillsLeagueGossipAndClubSubscribers()
         {
-            Site.Gateway("accept");
-            try
-            {
-                Site.Bill("getNews", "<news><newsItem id=\"101\"><description>LONDON arsenal sign a new striker</description><competition id=\"1\" /><team id=\"170\" /></newsItem>" +
+            BillAccepted("getNews", "<news><newsItem id=\"101\"><description>LONDON arsenal sign a new striker</description><competition id=\"1\" /><team id=\"170\" /></newsItem>" +
                                      "<newsItem id=\"102\"><description>GLASGOW Not our league</description><competition id=\"99\" /></newsItem></news>");
-            }
-            finally
-            {
-                Site.Gateway("unpaid");
-            }
 
             Assert.Equal(new[] { "1606 accepted x11", "4001 accepted x11", "4200 accepted x11" }, Sent("Arsenal sign a new striker"));
             Assert.Empty(Sent("Not our league"));
@@ -54,16 +62,8 @@ namespace ObmeTo.Tests
         [Fact]
         public void GetHeadlinesBillsGossipSubscribersButNoTweets()
         {
-            Site.Gateway("accept");
-            try
-            {
-                Site.Bill("getHeadlines", "<headlines><headline id=\"201\"><text>ACCRA black Stars name their squad</text><type>news</type></headline>" +
+            BillAccepted("getHeadlines", "<headlines><headline id=\"201\"><text>ACCRA black Stars name their squad</text><type>news</type></headline>" +
                                           "<headline id=\"202\"><text>ACCRA a tweet</text><type>tweet</type></headline></headlines>");
-            }
-            finally
-            {
-                Site.Gateway("unpaid");
-            }
 
             Assert.Equal(new[] { "4200 accepted x11" }, Sent("Black Stars name their squad"));
             Assert.Empty(Sent("A tweet"));
@@ -74,21 +74,13 @@ namespace ObmeTo.Tests
         public void GetEventsBillsGoalsAndBookingsOfCurrentMatches()
         {
             Site.Bill("getMatches", "");
-            Site.Gateway("accept");
-            try
-            {
-                Site.Bill("getEvents", "<events>" +
+            BillAccepted("getEvents", "<events>" +
                     "<match matchId=\"9001\" matchType=\"current\" homeTeamName=\"Arsenal\" homeTeamScore=\"1\" awayTeamName=\"Chelsea\" awayTeamScore=\"0\">" +
                     "<event id=\"1\" eventType=\"goal\"><firstPlayer>Saka</firstPlayer><team><name>Arsenal</name></team></event></match>" +
                     "<match matchId=\"9002\" matchType=\"current\" homeTeamName=\"Barcelona\" homeTeamScore=\"0\" awayTeamName=\"Valencia\" awayTeamScore=\"0\">" +
                     "<event id=\"2\" eventType=\"booking\"><firstPlayer>Gaya</firstPlayer><type>Yellow</type><reason>foul</reason><team><name>Valencia</name></team></event></match>" +
                     "<match matchId=\"1234\" matchType=\"current\" homeTeamName=\"A\" homeTeamScore=\"1\" awayTeamName=\"B\" awayTeamScore=\"0\">" +
                     "<event id=\"3\" eventType=\"goal\"><firstPlayer>Nobody</firstPlayer><team><name>A</name></team></event></match></events>");
-            }
-            finally
-            {
-                Site.Gateway("unpaid");
-            }
 
             Assert.Equal(new[] { "4101 accepted x11" }, Sent("*GOAL* Saka (Arsenal) Arsenal 1-0 Chelsea"));
             Assert.Equal(new[] { "4101 accepted x11" }, Sent("*BOOKING* Gaya (Valencia) Yellow card: foul"));
@@ -100,16 +92,8 @@ namespace ObmeTo.Tests
         public void GetCommentsBillsCommentsOfStoredMatches()
         {
             Site.Bill("getMatches", "");
-            Site.Gateway("accept");
-            try
-            {
-                Site.Bill("getComments", "<comments><match matchId=\"9001\"><comment id=\"301\"><content>LONDON great save by Raya</content></comment></match>" +
+            BillAccepted("getComments", "<comments><match matchId=\"9001\"><comment id=\"301\"><content>LONDON great save by Raya</content></comment></match>" +
                                          "<match matchId=\"1234\"><comment id=\"302\"><content>LONDON no such match</content></comment></match></comments>");
-            }
-            finally
-            {
-                Site.Gateway("unpaid");
-            }
 
             Assert.Equal(new[] { "4101 accepted x11" }, Sent("Great save by Raya"));
             Assert.Empty(Sent("No such match"));
@@ -119,16 +103,8 @@ namespace ObmeTo.Tests
         [Fact]
         public void GetPicturesBillsTheCaptionAndAShortUrl()
         {
-            Site.Gateway("accept");
-            try
-            {
-                Site.Bill("getPictures", "<pictures><picture id=\"401\" matchId=\"9001\"><media><description>LONDON saka celebrates</description></media>" +
+            BillAccepted("getPictures", "<pictures><picture id=\"401\" matchId=\"9001\"><media><description>LONDON saka celebrates</description></media>" +
                                          "<resources><file>http://img.invalid/401-small.jpg</file><file>http://img.invalid/401-large.jpg</file></resources></picture></pictures>");
-            }
-            finally
-            {
-                Site.Gateway("unpaid");
-            }
 
             var text = Content(401, "getPictures").Single();
             Assert.Matches(@"^Saka celebrates http://127\.0\.0\.1:8090/s/\d+$", text);

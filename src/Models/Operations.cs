@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using ServiceStack;
-using ServiceStack.Text;
 
 namespace ObmeTo.Models
 {
