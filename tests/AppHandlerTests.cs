@@ -74,9 +74,7 @@ namespace ObmeTo.Tests
             Assert.Contains("1. Short, dark, attractive", replies[6].Message);
             Assert.StartsWith("6. Dark and muscular", replies[7].Message);
             Assert.Equal("Release", replies[8].Type);
-            var entry = Site.Entry(session);
-            Assert.Equal(new object[] { 3002L, "Man", "25", "Accra", "Fair and muscular" },
-                new[] { entry["CampaignId"], entry["EntryOne"], entry["EntryTwo"], entry["EntryThree"], entry["EntryFour"] });
+            Assert.Equal(new object[] { 3002L, "Man", "25", "Accra", "Fair and muscular" }, Site.Answers(session));
             Assert.Equal(new[] { "Huk-Up Guys reg Man 25 Accra Fair and muscular", "mtn", "/subscribe/3002" }, Site.Subscriptions(mobile)[0]);
             Assert.Equal(new long[] { 3002 }, Site.Footprints(mobile));
         }
@@ -93,9 +91,7 @@ namespace ObmeTo.Tests
             Assert.Contains("Where should they live?", replies[5].Message);
             Assert.Contains("describes her", replies[6].Message);
             Assert.Equal("Release", replies[7].Type);
-            var entry = Site.Entry(session);
-            Assert.Equal(new object[] { 3001L, "Woman", "26-35", "Ashanti", "Average height, dark" },
-                new[] { entry["CampaignId"], entry["EntryOne"], entry["EntryTwo"], entry["EntryThree"], entry["EntryFour"] });
+            Assert.Equal(new object[] { 3001L, "Woman", "26-35", "Ashanti", "Average height, dark" }, Site.Answers(session));
             Assert.Equal("Huk-Up find Woman 26-35 Ashanti Average height, dark", Site.Subscriptions(mobile)[0][0]);
         }
 

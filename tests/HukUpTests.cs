@@ -17,9 +17,7 @@ namespace ObmeTo.Tests
             Assert.Contains("Where do you live?", replies[3].Message);
             Assert.Contains("1. Short, dark, gorgeous", replies[4].Message);
             Assert.Equal("Release", replies[5].Type);
-            var entry = Site.Entry(session);
-            Assert.Equal(new object[] { 3002L, "Woman", "31", "Western", "Average height, dark" },
-                new[] { entry["CampaignId"], entry["EntryOne"], entry["EntryTwo"], entry["EntryThree"], entry["EntryFour"] });
+            Assert.Equal(new object[] { 3002L, "Woman", "31", "Western", "Average height, dark" }, Site.Answers(session));
             Assert.Equal(new[] { "Huk-Up Guys reg Woman 31 Western Average height, dark", "mtn", "/subscribe/3002" }, Site.Subscriptions(mobile)[0]);
             Assert.Equal(new long[] { 3002 }, Site.Footprints(mobile));
         }

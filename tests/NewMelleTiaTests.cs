@@ -32,9 +32,7 @@ namespace ObmeTo.Tests
             Assert.Contains("1. Short, dark, gorgeous", replies[5].Message);
             Assert.StartsWith("6. Dark and curvy", replies[6].Message);
             Assert.Equal("Release", replies[7].Type);
-            var entry = Site.Entry(session);
-            Assert.Equal(new object[] { 3001L, "Woman", "30", "Ashanti", "Slim tall, fair" },
-                new[] { entry["CampaignId"], entry["EntryOne"], entry["EntryTwo"], entry["EntryThree"], entry["EntryFour"] });
+            Assert.Equal(new object[] { 3001L, "Woman", "30", "Ashanti", "Slim tall, fair" }, Site.Answers(session));
             Assert.Equal(new[] { "Huk-Up reg Woman 30 Ashanti Slim tall, fair", "mtn", "/subscribe/3001" }, Site.Subscriptions(mobile)[0]);
             Assert.Equal(new long[] { 3001 }, Site.Footprints(mobile));
         }

@@ -164,6 +164,15 @@ namespace ObmeTo.Tests
         }
 
         /// <summary>
+        /// The campaign and the first four answers on the session's UssdEntry.
+        /// </summary>
+        public static object[] Answers(string sessionId)
+        {
+            var entry = Entry(sessionId);
+            return new[] { entry["CampaignId"], entry["EntryOne"], entry["EntryTwo"], entry["EntryThree"], entry["EntryFour"] };
+        }
+
+        /// <summary>
         /// The campaign ids of the caller's footprints.
         /// </summary>
         public static List<long> Footprints(string mobile)
