@@ -183,7 +183,7 @@ namespace ObmeTo
                       UssdResponse gevResonse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdRequest.Message, ussdRequest);
                       if(ussdSession.FirstLevel =="3" && ussdSession.SecondLevel == "1")
                       {
-                        ussdRepository.UpdateEntry(ussdSession.UserSession, ussdSession.ThirdLevel=="1" ? ussdRequest.Message: Operations.GetAge(int.Parse(ussdRequest.Message)), 2);
+                        ussdRepository.UpdateEntry(ussdSession.UserSession, ussdSession.ThirdLevel=="1" ? ussdRequest.Message: Operations.GetAge(Operations.ParseChoice(ussdRequest.Message)), 2);
                       }
                       response.Type = gevResonse.Type;
                       response.Message = gevResonse.Message;
@@ -203,7 +203,7 @@ namespace ObmeTo
                       UssdResponse evidenceResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdSession.FifthLevel, ussdRequest.Message, ussdSession.SixthLevel, ussdSession.SeventhLevel, ussdRequest,ussdSession);
                       if(ussdSession.FirstLevel =="3" && ussdSession.SecondLevel == "1")
                       {
-                        ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetLocation(int.Parse(ussdRequest.Message)), 3);                        
+                        ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetLocation(Operations.ParseChoice(ussdRequest.Message)), 3);                        
                       }
                       response.Type = evidenceResponse.Type;
                       response.Message = evidenceResponse.Message;
@@ -225,10 +225,10 @@ namespace ObmeTo
                          var entryOne = ussdRepository.FindUssdEntry(ussdSession.UserSession).EntryOne ;
                          if(entryOne.Equals("Man", StringComparison.OrdinalIgnoreCase))
                          {
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(int.Parse(ussdRequest.Message)), 4);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(ussdRequest.Message)), 4);
                          }
                          else if(entryOne.Equals("Woman", StringComparison.OrdinalIgnoreCase)) {
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(ussdRequest.Message)), 4);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)), 4);
                          }
                       }
 
@@ -257,10 +257,10 @@ namespace ObmeTo
                         var entryOne = ussdRepository.FindUssdEntry(ussdSession.UserSession).EntryOne;
                          if( entryOne.Equals("Man", StringComparison.OrdinalIgnoreCase))
                          {                           
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(int.Parse(ussdRequest.Message)),eo);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(ussdRequest.Message)),eo);
                          }else if( entryOne.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                          {                           
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(ussdRequest.Message)),eo);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)),eo);
                          }
                       }
 
@@ -282,6 +282,7 @@ namespace ObmeTo
             {
                 var wrappedEx = new CustomException(input, ex);
                 Elmah.ErrorSignal.FromCurrentContext().Raise(wrappedEx);                
+                context.Response.StatusCode = 500;
             }
         }
 

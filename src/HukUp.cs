@@ -140,7 +140,7 @@ namespace ObmeTo
                           thirderResponse = task.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdRequest);
                           response.Type = thirderResponse.Type;
                           response.Message = thirderResponse.Message;
-                      ussdRepository.UpdateEntry(ussdSession.UserSession, ussdSession.FirstLevel=="1" ? ussdRequest.Message : Operations.GetAge(int.Parse(ussdRequest.Message)), 2);
+                      ussdRepository.UpdateEntry(ussdSession.UserSession, ussdSession.FirstLevel=="1" ? ussdRequest.Message : Operations.GetAge(Operations.ParseChoice(ussdRequest.Message)), 2);
 
                           ussdRepository.Update(ussdRequest.SessionId, 3, ussdRequest.Message);
                           ussdRepository.Save();
@@ -160,7 +160,7 @@ namespace ObmeTo
                         UssdResponse fourthResponse = task.ProcessRequest(ussdSession,ussdRequest);
                         response.Type = fourthResponse.Type;
                         response.Message = fourthResponse.Message;
-                        ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetLocation(int.Parse(ussdRequest.Message)), 3);
+                        ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetLocation(Operations.ParseChoice(ussdRequest.Message)), 3);
 
                         ussdRepository.Update(ussdRequest.SessionId, 4, ussdRequest.Message);
                         ussdRepository.Save();
@@ -179,10 +179,10 @@ namespace ObmeTo
                       var entryOne = ussdRepository.FindUssdEntry(ussdSession.UserSession).EntryOne ;
                          if(entryOne.Equals("Man", StringComparison.OrdinalIgnoreCase))
                          {
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(int.Parse(ussdRequest.Message)), 4);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(ussdRequest.Message)), 4);
                          }
                          else if(entryOne.Equals("Woman", StringComparison.OrdinalIgnoreCase)) {
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(ussdRequest.Message)), 4);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)), 4);
                          }
 
                       UssdResponse futureResponse = task.ProcessRequest(ussdSession,ussdRequest);
@@ -220,6 +220,7 @@ namespace ObmeTo
             {
                 var wrappedEx = new CustomException(input, ex);
                 Elmah.ErrorSignal.FromCurrentContext().Raise(wrappedEx);                
+                context.Response.StatusCode = 500;
             }
         }
 

@@ -196,9 +196,8 @@ namespace ObmeTo
                             ussdResponse.Type = response.Type;
                             ussdResponse.Message = response.Message;
 
-                            // int.Parse throws on a non-numeric reply. The catch below then raises
-                            // it to ELMAH, and no JSON is written for this request.
-                            ussdRepository.UpdateEntry(ussdSession.UserSession,Operations.GetLocation(int.Parse(ussdRequest.Message)), 3);
+                            // A non-numeric reply is read as 0, which names no region.
+                            ussdRepository.UpdateEntry(ussdSession.UserSession,Operations.GetLocation(Operations.ParseChoice(ussdRequest.Message)), 3);
                             ussdRepository.Update(ussdRequest.SessionId, 3, ussdRequest.Message);
                             ussdRepository.Save();
 
@@ -221,11 +220,11 @@ namespace ObmeTo
                             // into entry slot 4.
                             if (ussdRequest.Message != "5" && ussdSession.FirstLevel == "1")
                             {
-                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetMaleDescription(int.Parse(ussdRequest.Message)),4);
+                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetMaleDescription(Operations.ParseChoice(ussdRequest.Message)),4);
                             }
                             if (ussdRequest.Message != "5" && ussdSession.FirstLevel == "2")
                             {
-                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetFemaleDescription(int.Parse(ussdRequest.Message)),4);
+                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)),4);
                             }
                             UssdResponse response = task.ProcessHukupReg(ussdSession, ussdRequest);
                             ussdResponse.Type = response.Type;
@@ -250,11 +249,11 @@ namespace ObmeTo
                             // written at this step. Everyone else already had slot 4 filled.
                             if (ussdSession.FourthLevel == "5" && ussdSession.FirstLevel == "1")
                             {
-                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetMaleDescription(int.Parse(ussdRequest.Message)),4);
+                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetMaleDescription(Operations.ParseChoice(ussdRequest.Message)),4);
                             }
                             if (ussdSession.FourthLevel == "5" && ussdSession.FirstLevel == "2")
                             {
-                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetFemaleDescription(int.Parse(ussdRequest.Message)),4);
+                                ussdRepository.UpdateEntry(ussdSession.UserSession,HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)),4);
                             }
                             UssdResponse response = ops.ProcessHukup(ussdSession.UserSession, ussdRequest);
                             ussdResponse.Type = response.Type;
@@ -277,6 +276,7 @@ namespace ObmeTo
                 // that caused it.
                 var customException = new CustomException(echoServiceResponse, ex);
                 Elmah.ErrorSignal.FromCurrentContext().Raise(customException);
+                context.Response.StatusCode = 500;
             }
 
         }

@@ -251,8 +251,8 @@ namespace ObmeTo
                             {
                                 // With SecondLevel "1" the reply is stored as typed; otherwise it
                                 // is a menu index mapped through GetAge. A non-numeric reply
-                                // throws and ends in the catch.
-                                var age = session.SecondLevel == "1" ? request.Message : Operations.GetAge(int.Parse(request.Message));
+                                // names no age range.
+                                var age = session.SecondLevel == "1" ? request.Message : Operations.GetAge(Operations.ParseChoice(request.Message));
                                 // The trailing number picks which entry column receives the value:
                                 // 2 is age, 3 is location, 4 and 5 are descriptions.
                                 ussdRepository.UpdateEntry(session.UserSession, age, 2);
@@ -282,7 +282,7 @@ namespace ObmeTo
                             {
                                 // The reply is a menu index mapped to a location name for entry
                                 // column 3.
-                                ussdRepository.UpdateEntry(session.UserSession, Operations.GetLocation(int.Parse(request.Message)), 3);
+                                ussdRepository.UpdateEntry(session.UserSession, Operations.GetLocation(Operations.ParseChoice(request.Message)), 3);
                             }
 
 
@@ -313,11 +313,11 @@ namespace ObmeTo
                                 // three; any other value stores nothing.
                                 if (initGender.Equals("Man", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(request.Message)), 4);
                                 }
                                 else if (initGender.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(request.Message)), 4);
                                 }
                             }
 
@@ -350,11 +350,11 @@ namespace ObmeTo
 
                                 if (initGender.Equals("Man", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(request.Message)), 4);
                                 }
                                 else if (initGender.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(request.Message)), 4);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(request.Message)), 4);
                                 }
                             }
 
@@ -396,11 +396,11 @@ namespace ObmeTo
 
                                 if (initGender.Equals("Man", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(int.Parse(request.Message)), entryNumber);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(request.Message)), entryNumber);
                                 }
                                 else if (initGender.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(int.Parse(request.Message)), entryNumber);
+                                    ussdRepository.UpdateEntry(session.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(request.Message)), entryNumber);
                                 }
 
                             }
@@ -431,6 +431,7 @@ namespace ObmeTo
               // no reply body is written after a failure.
               var customException = new CustomException(data, exec);
               ErrorSignal.FromCurrentContext().Raise(customException);
+              context.Response.StatusCode = 500;
             }
         }
 

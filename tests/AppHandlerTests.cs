@@ -46,6 +46,10 @@ namespace ObmeTo.Tests
             Assert.Equal("Release", replies[2].Type);
             Assert.Equal(new[] { "Aries", "mtn", "/subscribe/5001" }, Site.Subscriptions(mobile)[0]);
             Assert.Equal(new long[] { 5001 }, Site.Footprints(mobile));
+
+            var leap = Site.NewMobile();
+            Assert.Equal("Release", Site.Dialogue("AppHandler", Site.NewSession(), leap, "*714#", "2", "29/02/1992")[2].Type);
+            Assert.Equal("Pisces", Site.Subscriptions(leap)[0][0]);
         }
 
         [Fact]
@@ -93,6 +97,13 @@ namespace ObmeTo.Tests
             Assert.Equal("Release", replies[7].Type);
             Assert.Equal(new object[] { 3001L, "Woman", "26-35", "Ashanti", "Average height, dark" }, Site.Answers(session));
             Assert.Equal("Huk-Up find Woman 26-35 Ashanti Average height, dark", Site.Subscriptions(mobile)[0][0]);
+
+            // Words where a number is asked name no age range, region or description.
+            mobile = Site.NewMobile();
+            replies = Site.Dialogue("AppHandler", session = Site.NewSession(), mobile, "*714#", "3", "1", "2", "2", "old", "far", "tall");
+            Assert.Contains("Where should they live?", replies[5].Message);
+            Assert.Equal("Release", replies[7].Type);
+            Assert.Equal(new object[] { 3001L, "Woman", null, null, null }, Site.Answers(session));
         }
 
         [Fact]

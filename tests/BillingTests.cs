@@ -62,10 +62,14 @@ namespace ObmeTo.Tests
         [Fact]
         public void GetHeadlinesBillsGossipSubscribersButNoTweets()
         {
+            var longText = "the squad " + new string('x', 200);
             BillAccepted("getHeadlines", "<headlines><headline id=\"201\"><text>ACCRA black Stars name their squad</text><type>news</type></headline>" +
-                                          "<headline id=\"202\"><text>ACCRA a tweet</text><type>tweet</type></headline></headlines>");
+                                          "<headline id=\"202\"><text>ACCRA a tweet</text><type>tweet</type></headline>" +
+                                          "<headline id=\"204\"><text>ACCRA " + longText + "</text><type>news</type></headline></headlines>");
 
             Assert.Equal(new[] { "4200 accepted x11" }, Sent("Black Stars name their squad"));
+            // Over 160 characters: cut to 160 with the " ..." suffix.
+            Assert.Equal(new[] { "4200 accepted x11" }, Sent("The squad " + new string('x', 146) + " ..."));
             Assert.Empty(Sent("A tweet"));
             Assert.Equal(new[] { "Black Stars name their squad" }, Content(201, "getHeadlines"));
         }
@@ -103,12 +107,16 @@ namespace ObmeTo.Tests
         [Fact]
         public void GetPicturesBillsTheCaptionAndAShortUrl()
         {
+            Site.Bill("getMatches", "");
             BillAccepted("getPictures", "<pictures><picture id=\"401\" matchId=\"9001\"><media><description>LONDON saka celebrates</description></media>" +
-                                         "<resources><file>http://img.invalid/401-small.jpg</file><file>http://img.invalid/401-large.jpg</file></resources></picture></pictures>");
+                                         "<resources><file>http://img.invalid/401-small.jpg</file><file>http://img.invalid/401-large.jpg</file></resources></picture>" +
+                                         "<picture id=\"402\" matchId=\"1234\"><media><description>LONDON unknown match</description></media>" +
+                                         "<resources><file>http://img.invalid/402.jpg</file></resources></picture></pictures>");
 
             var text = Content(401, "getPictures").Single();
             Assert.Matches(@"^Saka celebrates http://127\.0\.0\.1:8090/s/\d+$", text);
             Assert.Equal(new[] { "4101 accepted x11" }, Sent(text));
+            Assert.DoesNotContain(Site.Records("sms"), f => f[2].StartsWith("Unknown match"));
         }
 
         [Fact]

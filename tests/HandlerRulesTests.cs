@@ -30,23 +30,32 @@ namespace ObmeTo.Tests
             Assert.Equal("POST", response.Headers["Allow"]);
         }
 
+        /// <summary>
+        /// A failure that the handler logs answers the gateway with status 500.
+        /// </summary>
+        private static void AssertFails(string handler, string session, string type)
+        {
+            var e = Assert.Throws<WebException>(() => Site.Post(handler, session, type, "*714#"));
+            Assert.Equal(HttpStatusCode.InternalServerError, ((HttpWebResponse)e.Response).StatusCode);
+        }
+
         [Theory, MemberData(nameof(Handlers))]
         public void SecondInitiationRemovesTheStaleSession(string handler)
         {
             var session = Site.NewSession();
             Assert.Equal("Response", Site.Post(handler, session, "Initiation", "*714#").Type);
 
-            Assert.Null(Site.Post(handler, session, "Initiation", "*714#"));
+            AssertFails(handler, session, "Initiation");
             Assert.Empty(Site.Rows("SELECT * FROM UssdSession WHERE UserSession = @p0", session));
             Assert.Contains("ELMAH: http://127.0.0.1:8080/" + handler + ".ashx", Site.Log());
             Assert.Contains("Session " + session + " is NOT supposed to exist.", Site.Log());
         }
 
         [Theory, MemberData(nameof(Handlers))]
-        public void ReplyWithoutSessionAnswersNothing(string handler)
+        public void ReplyWithoutSessionFails(string handler)
         {
             var session = Site.NewSession();
-            Assert.Null(Site.Post(handler, session, "Response", "1"));
+            AssertFails(handler, session, "Response");
             Assert.Contains("Session " + session + " is supposed to exist but DOES NOT.", Site.Log());
         }
     }

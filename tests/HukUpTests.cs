@@ -34,6 +34,11 @@ namespace ObmeTo.Tests
             Assert.Equal("Release", replies[5].Type);
             Assert.Equal("Huk-Up find Man 46 and above Upper West Short, dark, attractive", Site.Subscriptions(mobile)[0][0]);
             Assert.Equal("1", Site.Session(session)["FifthLevel"]);
+
+            // Words where a number is asked name no age range, region or description.
+            replies = Site.Dialogue("HukUp", session = Site.NewSession(), Site.NewMobile(), "*713#", "2", "1", "old", "far", "tall");
+            Assert.Equal("Release", replies[5].Type);
+            Assert.Equal(new object[] { 3001L, "Man", null, null, null }, Site.Answers(session));
         }
 
         [Fact]
@@ -51,6 +56,11 @@ namespace ObmeTo.Tests
             Assert.Equal("Thank you. " + mobile + " is now subscribed to Huk-Up Guys reg Man 25 Accra Short, fair, attractive.", replies[4].Message);
             Assert.Equal(new long[] { 3002 }, Site.Footprints(mobile));
             Assert.Equal("2", Site.Session(session)["FourthLevel"]);
+
+            // Words where a number is asked name no region or description.
+            replies = Site.Dialogue("HukUpReg", session = Site.NewSession(), mobile = Site.NewMobile(), "*712#", "1", "25", "far", "tall");
+            Assert.Contains("1. Short, dark, attractive", replies[3].Message);
+            Assert.Equal("Thank you. " + mobile + " is now subscribed to Huk-Up Guys reg Man 25.", replies[4].Message);
         }
 
         [Fact]

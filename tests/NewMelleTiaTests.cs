@@ -50,6 +50,11 @@ namespace ObmeTo.Tests
             Assert.Contains("describes him", replies[5].Message);
             Assert.Equal("Release", replies[6].Type);
             Assert.Equal(new[] { "Huk-Up Guys find Man 18-25 Western Short, fair, attractive", "mtn", "/subscribe/3002" }, Site.Subscriptions(mobile)[0]);
+
+            // Words where a number is asked name no age range, region or description.
+            replies = Site.Dialogue("NewMelleTia", session = Site.NewSession(), Site.NewMobile(), "*711#", "2", "2", "1", "old", "far", "tall");
+            Assert.Equal("Release", replies[6].Type);
+            Assert.Equal(new object[] { 3002L, "Man", null, null, null }, Site.Answers(session));
         }
 
         [Fact]

@@ -168,6 +168,7 @@ namespace ObmeTo.Models
 
             // Parse XML
             XElement doc = XElement.Load(res.GetResponseStream());
+            res.Close();
 
             // Add Matches
             var results = from x in doc.Descendants("match") select x;
@@ -308,7 +309,7 @@ namespace ObmeTo.Models
         /// <param name="method">The method.</param>
         public void ProcessPictures(String data, string method)
         {
-            // Pictures without a matchId attribute are ignored.
+            // Pictures without a matchId attribute, or of a match not stored, are ignored.
             XElement doc = XElement.Parse(data);
             var results = from x in doc.Descendants("picture") select x;
 
@@ -318,7 +319,10 @@ namespace ObmeTo.Models
                 if (res.Attribute("matchId") != null)
                 {
                     var matchid = (int)res.Attribute("matchId");
-                    this.ussdRepository.FindMatch(matchid);
+                    if (this.ussdRepository.FindMatch(matchid) == null)
+                    {
+                        continue;
+                    }
 
                     var id = (int)res.Attribute("id");
                     
@@ -682,10 +686,10 @@ namespace ObmeTo.Models
             // 160 char limit
             int number = message.Length;
             // Only messages over 160 characters, one standard SMS segment, are cut and get the "
-            // ..." suffix.
+            // ..." suffix, to 160 characters with it.
             if (number > 160)
             {
-                message = message.Substring(0, Math.Min(25, 480));
+                message = message.Substring(0, 156);
                 message = message + " ...";
             }
 

@@ -330,6 +330,15 @@ namespace ObmeTo.Models
         }
 
         /// <summary>
+        /// The number of a menu reply; 0, which no item has, for a reply that is not a number.
+        /// </summary>
+        public static int ParseChoice(string message)
+        {
+            int choice;
+            return int.TryParse(message, out choice) ? choice : 0;
+        }
+
+        /// <summary>
         /// The caller's own profile is complete: subscribes it to the campaign held on the entry.
         /// </summary>
         public UssdResponse ProcessHukup(string userSession, UssdRequest request)

@@ -131,12 +131,13 @@ namespace ObmeTo.Models
         }
 
         /// <summary>
-        /// If no row matches, DeleteOnSubmit receives null.
+        /// If no row matches, nothing is queued.
         /// </summary>
         public void Delete(int sessionId)
         {
             var entry = context.UssdSessions.SingleOrDefault(x => x.SessionId == sessionId);
-            context.UssdSessions.DeleteOnSubmit(entry);
+            if (entry != null)
+                context.UssdSessions.DeleteOnSubmit(entry);
         }
 
 		
@@ -158,13 +159,9 @@ namespace ObmeTo.Models
         {
             var day = dob.Day;
             var month = dob.Month;
-            // The string is day/month/year, so DateTime.Parse reads it correctly only under a
-            // culture that puts the day first; with a month-first culture, 25 March would become
-            // "25/3/2013" and fail.
-            var horoscopeDateStr = string.Format("{0}/{1}/2013",day,month);
-
+            // 29 February, which 2013 lacks, is read as 28 February, in the same sign.
             //element is within start and end time period
-            var dateOfBirth = DateTime.Parse(horoscopeDateStr);
+            var dateOfBirth = new DateTime(2013, month, Math.Min(day, DateTime.DaysInMonth(2013, month)));
 
             var model = context.MelleTiaHoroscopes.FirstOrDefault(c => c.StartPeriod <= dateOfBirth && c.EndPeriod >= dateOfBirth);
             // Dates that fall in no stored period, such as late December to early January when a
@@ -235,8 +232,8 @@ namespace ObmeTo.Models
         #endregion
 
         /// <summary>
-        /// On a change conflict every conflict is resolved keeping this context's values, but the
-        /// changes are not resubmitted in this call.
+        /// On a change conflict every conflict is resolved keeping this context's values, and the
+        /// changes are submitted again.
         /// </summary>
         public void Save()
         {
@@ -250,6 +247,7 @@ namespace ObmeTo.Models
                 {
                     conflict.Resolve(System.Data.Linq.RefreshMode.KeepChanges, true);
                 }
+                context.SubmitChanges();
             }
         }
 
