@@ -66,10 +66,10 @@ namespace ObmeTo
                   ussdRepository.InsertString(new UssdString() { Date = DateTime.Now, UserSession = ussdRequest.SessionId, Phone = ussdRequest.Mobile, UssdCode = ussdRequest.Message });
                   if (!ussdRequest.Message.Equals(@"*714#") && !ussdRequest.Message.Equals(@"*711#"))
                   {
-                    var regSec = ObmeTo.Models.Operations.RegexUtil(ussdRequest.Message);
-                    UssdResponse challengeResponse = ops.QuickSubscribe(ussdRequest, int.Parse(regSec));
-                    response.Type = challengeResponse.Type;
-                    response.Message = challengeResponse.Message;
+                    var campaignId = Operations.RegexUtil(ussdRequest.Message);
+                    UssdResponse subscribeResponse = ops.QuickSubscribe(ussdRequest, int.Parse(campaignId));
+                    response.Type = subscribeResponse.Type;
+                    response.Message = subscribeResponse.Message;
                   }
                   else {
                     var mainMenu = ConfigurationManager.AppSettings["mainMenu"];
@@ -122,9 +122,9 @@ namespace ObmeTo
                 {
                     if (ussdRequest.Message == "0")
                     {
-                       UssdResponse firsterResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdRequest);
-                       response.Type = firsterResponse.Type;
-                       response.Message = firsterResponse.Message;
+                       UssdResponse firstResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdRequest);
+                       response.Type = firstResponse.Type;
+                       response.Message = firstResponse.Message;
 
                        //delete seond level
                        ussdRepository.Update(ussdRequest.SessionId, 2, null);
@@ -132,11 +132,9 @@ namespace ObmeTo
                     }
                     else
                     {
-                       UssdResponse referendumResponse;
-
-                       referendumResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdRequest.Message, ussdRequest);
-                       response.Type = referendumResponse.Type;
-                       response.Message = referendumResponse.Message;
+                       UssdResponse thirdResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdRequest.Message, ussdRequest);
+                       response.Type = thirdResponse.Type;
+                       response.Message = thirdResponse.Message;
                        ussdRepository.Update(ussdRequest.SessionId, 3, ussdRequest.Message);
                        ussdRepository.Save();
                      }
@@ -151,7 +149,7 @@ namespace ObmeTo
                       }
                       else
                       {
-                        UssdResponse votersResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdRequest.Message, ussdRequest);
+                        UssdResponse fourthResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdRequest.Message, ussdRequest);
                         if(ussdSession.FirstLevel =="3" && ussdSession.SecondLevel == "1")
                         {
                           int hukup = int.Parse(ConfigurationManager.AppSettings["hukup"]);
@@ -163,8 +161,8 @@ namespace ObmeTo
                           else
                              ussdRepository.InsertUssdEntry(new UssdEntry(){UserSession= ussdSession.UserSession,CampaignId = hukup, EntryOne= "Woman",DateEntered = DateTime.Now});
                         }                        
-                        response.Type = votersResponse.Type;
-                        response.Message = votersResponse.Message;
+                        response.Type = fourthResponse.Type;
+                        response.Message = fourthResponse.Message;
 
                         ussdRepository.Update(ussdRequest.SessionId, 4, ussdRequest.Message);
                         ussdRepository.Save();
@@ -180,13 +178,13 @@ namespace ObmeTo
                     }
                     else
                     {
-                      UssdResponse gevResonse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdRequest.Message, ussdRequest);
+                      UssdResponse fifthResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdRequest.Message, ussdRequest);
                       if(ussdSession.FirstLevel =="3" && ussdSession.SecondLevel == "1")
                       {
                         ussdRepository.UpdateEntry(ussdSession.UserSession, ussdSession.ThirdLevel=="1" ? ussdRequest.Message: Operations.GetAge(Operations.ParseChoice(ussdRequest.Message)), 2);
                       }
-                      response.Type = gevResonse.Type;
-                      response.Message = gevResonse.Message;
+                      response.Type = fifthResponse.Type;
+                      response.Message = fifthResponse.Message;
                       ussdRepository.Update(ussdRequest.SessionId, 5, ussdRequest.Message);
                       ussdRepository.Save();
                     }
@@ -200,13 +198,13 @@ namespace ObmeTo
                     }
                     else
                     {
-                      UssdResponse evidenceResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdSession.FifthLevel, ussdRequest.Message, ussdSession.SixthLevel, ussdSession.SeventhLevel, ussdRequest,ussdSession);
+                      UssdResponse sixthResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdSession.FifthLevel, ussdRequest.Message, ussdSession.SixthLevel, ussdSession.SeventhLevel, ussdRequest,ussdSession);
                       if(ussdSession.FirstLevel =="3" && ussdSession.SecondLevel == "1")
                       {
                         ussdRepository.UpdateEntry(ussdSession.UserSession, Operations.GetLocation(Operations.ParseChoice(ussdRequest.Message)), 3);                        
                       }
-                      response.Type = evidenceResponse.Type;
-                      response.Message = evidenceResponse.Message;
+                      response.Type = sixthResponse.Type;
+                      response.Message = sixthResponse.Message;
                       ussdRepository.Update(ussdRequest.SessionId, 6, ussdRequest.Message);
                       ussdRepository.Save();
                     }
@@ -232,9 +230,9 @@ namespace ObmeTo
                          }
                       }
 
-                      UssdResponse futureResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdSession.FifthLevel, ussdRequest.Message, ussdSession.SixthLevel, ussdSession.SeventhLevel, ussdRequest, ussdSession);
-                      response.Type = futureResponse.Type;
-                      response.Message = futureResponse.Message;
+                      UssdResponse seventhResponse = ops.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdSession.ThirdLevel, ussdSession.FourthLevel, ussdSession.FifthLevel, ussdRequest.Message, ussdSession.SixthLevel, ussdSession.SeventhLevel, ussdRequest, ussdSession);
+                      response.Type = seventhResponse.Type;
+                      response.Message = seventhResponse.Message;
 
                       ussdRepository.Update(ussdRequest.SessionId, 7, ussdRequest.Message);
                       ussdRepository.Save();
@@ -253,14 +251,14 @@ namespace ObmeTo
                       var hukupEntry = ussdRepository.FindUssdEntry(ussdSession.UserSession);
                       if(ussdSession.FirstLevel =="3" && ussdSession.SecondLevel == "1" && ussdSession.SeventhLevel == "5")
                       {
-                        var eo = string.IsNullOrEmpty(hukupEntry.EntryFour)? 4 : 5;
+                        var entryNumber = string.IsNullOrEmpty(hukupEntry.EntryFour)? 4 : 5;
                         var entryOne = ussdRepository.FindUssdEntry(ussdSession.UserSession).EntryOne;
                          if( entryOne.Equals("Man", StringComparison.OrdinalIgnoreCase))
                          {                           
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(ussdRequest.Message)),eo);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetMaleDescription(Operations.ParseChoice(ussdRequest.Message)),entryNumber);
                          }else if( entryOne.Equals("Woman", StringComparison.OrdinalIgnoreCase))
                          {                           
-                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)),eo);
+                            ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)),entryNumber);
                          }
                       }
 
@@ -288,9 +286,9 @@ namespace ObmeTo
 
         public UssdResponse GoBack(UssdSession ussdSession, UssdRequest ussdRequest)
         {
-          var firsterResponse = ops.ProcessRequest(ussdSession.FirstLevel,ussdSession.SecondLevel, ussdRequest.Message, ussdRequest);
+          var firstResponse = ops.ProcessRequest(ussdSession.FirstLevel,ussdSession.SecondLevel, ussdRequest.Message, ussdRequest);
 
-          var response = new UssdResponse() { Type = firsterResponse.Type, Message=firsterResponse.Message};
+          var response = new UssdResponse() { Type = firstResponse.Type, Message=firstResponse.Message};
 
           ussdRepository.UpdateMany(ussdRequest.SessionId);
           ussdRepository.Save();

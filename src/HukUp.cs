@@ -135,11 +135,9 @@ namespace ObmeTo
                     }
                     else
                     {
-                       UssdResponse thirderResponse;
-
-                          thirderResponse = task.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdRequest);
-                          response.Type = thirderResponse.Type;
-                          response.Message = thirderResponse.Message;
+                       UssdResponse thirdResponse = task.ProcessRequest(ussdSession.FirstLevel, ussdSession.SecondLevel, ussdRequest);
+                          response.Type = thirdResponse.Type;
+                          response.Message = thirdResponse.Message;
                       ussdRepository.UpdateEntry(ussdSession.UserSession, ussdSession.FirstLevel=="1" ? ussdRequest.Message : Operations.GetAge(Operations.ParseChoice(ussdRequest.Message)), 2);
 
                           ussdRepository.Update(ussdRequest.SessionId, 3, ussdRequest.Message);
@@ -185,9 +183,9 @@ namespace ObmeTo
                             ussdRepository.UpdateEntry(ussdSession.UserSession, HukUpUssd.GetFemaleDescription(Operations.ParseChoice(ussdRequest.Message)), 4);
                          }
 
-                      UssdResponse futureResponse = task.ProcessRequest(ussdSession,ussdRequest);
-                      response.Type = futureResponse.Type;
-                      response.Message = futureResponse.Message;
+                      UssdResponse fifthResponse = task.ProcessRequest(ussdSession,ussdRequest);
+                      response.Type = fifthResponse.Type;
+                      response.Message = fifthResponse.Message;
 
                       ussdRepository.Update(ussdRequest.SessionId, 5, ussdRequest.Message);
                       ussdRepository.Save();
@@ -226,9 +224,9 @@ namespace ObmeTo
 
         public UssdResponse GoBack(UssdSession ussdSession, UssdRequest ussdRequest)
         {
-          var firsterResponse = task.ProcessRequest(ussdRequest.Message);
+          var firstResponse = task.ProcessRequest(ussdRequest.Message);
 
-          var response = new UssdResponse() { Type = firsterResponse.Type, Message=firsterResponse.Message};
+          var response = new UssdResponse() { Type = firstResponse.Type, Message=firstResponse.Message};
 
           ussdRepository.UpdateMany(ussdRequest.SessionId);
           ussdRepository.Save();

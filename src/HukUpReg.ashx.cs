@@ -49,9 +49,9 @@ namespace ObmeTo
             }
 
 
-            string echoServiceResponse = context.Request.InputStream.ReadFully().FromUtf8Bytes();
+            string body = context.Request.InputStream.ReadFully().FromUtf8Bytes();
 
-            UssdRequest ussdRequest = echoServiceResponse.FromJson<UssdRequest>();
+            UssdRequest ussdRequest = body.FromJson<UssdRequest>();
 
             try
             {
@@ -274,7 +274,7 @@ namespace ObmeTo
             {
                 // Wraps the raw request body with the exception, so the ELMAH entry shows the JSON
                 // that caused it.
-                var customException = new CustomException(echoServiceResponse, ex);
+                var customException = new CustomException(body, ex);
                 Elmah.ErrorSignal.FromCurrentContext().Raise(customException);
                 context.Response.StatusCode = 500;
             }

@@ -425,11 +425,11 @@ namespace ObmeTo
                 context.Response.ContentType = "application/json";
                 context.Response.Write(response.ToJson());
             }
-            catch (Exception exec)
+            catch (Exception ex)
             {
               // The raw request body is attached so the logged error shows what the gateway sent;
               // no reply body is written after a failure.
-              var customException = new CustomException(data, exec);
+              var customException = new CustomException(data, ex);
               ErrorSignal.FromCurrentContext().Raise(customException);
               context.Response.StatusCode = 500;
             }
