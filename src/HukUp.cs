@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Configuration;
 using System.Web;
 using ServiceStack;
@@ -33,7 +34,7 @@ namespace ObmeTo
 
             if (context.Request.HttpMethod != "POST")
             {
-                context.Response.StatusCode = 405;
+                context.Response.StatusCode = (int)HttpStatusCode.MethodNotAllowed;
                 context.Response.AppendHeader("Allow", "POST");
                 return;
             }
@@ -218,7 +219,7 @@ namespace ObmeTo
             {
                 var wrappedEx = new CustomException(input, ex);
                 Elmah.ErrorSignal.FromCurrentContext().Raise(wrappedEx);                
-                context.Response.StatusCode = 500;
+                context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Web;
 using ObmeTo.Models;
 using ServiceStack;
@@ -42,7 +43,7 @@ namespace ObmeTo
 
             if (context.Request.HttpMethod != "POST")
             {
-                context.Response.StatusCode = 405;
+                context.Response.StatusCode = (int)HttpStatusCode.MethodNotAllowed;
                 // HTTP requires an Allow header with a 405 status.
                 context.Response.AppendHeader("Allow", "POST");
                 return;
@@ -276,7 +277,7 @@ namespace ObmeTo
                 // that caused it.
                 var customException = new CustomException(body, ex);
                 Elmah.ErrorSignal.FromCurrentContext().Raise(customException);
-                context.Response.StatusCode = 500;
+                context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
             }
 
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Web;
 using ObmeTo.Models;
 using log4net;
@@ -66,7 +67,7 @@ namespace ObmeTo
             {
                 // Only POST carries a JSON body, so other methods get 405 with an Allow header and
                 // no body.
-                context.Response.StatusCode = 405;
+                context.Response.StatusCode = (int)HttpStatusCode.MethodNotAllowed;
                 context.Response.AppendHeader("Allow", "POST");
               
                 return; 
@@ -431,7 +432,7 @@ namespace ObmeTo
               // no reply body is written after a failure.
               var customException = new CustomException(data, ex);
               ErrorSignal.FromCurrentContext().Raise(customException);
-              context.Response.StatusCode = 500;
+              context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
             }
         }
 

@@ -114,7 +114,7 @@ namespace ObmeTo
                 CustomException myException = new CustomException(body, ex);
 
                 ErrorSignal.FromCurrentContext().Raise(myException);
-                context.Response.StatusCode = 500;
+                context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
             }
         }
 
