@@ -31,39 +31,34 @@ namespace ObmeTo.Models
                              "3. {2}" + Environment.NewLine +
                              "4. {3}" + Environment.NewLine + "5. {4}" + Environment.NewLine
                              + "6. {5}" + Environment.NewLine + "7. {6}" + Environment.NewLine + "8. {7}";
-            string sports = string.Format(topMenu, "All Sports", "EPL", "La Liga", "Serie A",
+            return string.Format(topMenu, "All Sports", "EPL", "La Liga", "Serie A",
                 "Bundesliga", "GH Players Abroad",
                 "Local League", "My Team");
-
-            return sports;
         }
         //Second Level
         public string TeamsOne()
         {
             // There are ten slots. Option 10, "More", leads to TeamsTwo. Those teams are numbered
             // from 1 again, so replies on that page are handled by a different overload.
-            string topMenu = "1. {0}" + Environment.NewLine + "2. {1}" + Environment.NewLine +
+            string teamMenu = "1. {0}" + Environment.NewLine + "2. {1}" + Environment.NewLine +
                              "3. {2}" + Environment.NewLine + "4. {3}" + Environment.NewLine + "5. {4}"
                              + Environment.NewLine + "6. {5}" + Environment.NewLine + "7. {6}" + Environment.NewLine + "8. {7}" + Environment.NewLine + "9. {8}" + Environment.NewLine + "10. {9}";
-            string teams = string.Format(topMenu, "Man United", "Barcelona", "Real Madrid", "Chelsea",
+            return string.Format(teamMenu, "Man United", "Barcelona", "Real Madrid", "Chelsea",
                 "Arsenal",
                 "Liverpool",
                 "AC Milan", "Bayern Munich", "Juventus", "More");
-            return teams;
         }
         public string TeamsTwo()
         {
             // "0. Go back" has no case in the third-level processor. It is handled by the
             // second-level processor, where "0" shows TeamsOne again.
-            string topMenu = "1. {0}" + Environment.NewLine + "2. {1}" + Environment.NewLine +
+            string teamMenu = "1. {0}" + Environment.NewLine + "2. {1}" + Environment.NewLine +
                              "3. {2}" + Environment.NewLine + "4. {3}" + Environment.NewLine + "5. {4}"
                              + Environment.NewLine + "6. {5}" + Environment.NewLine + "7. {6}" + Environment.NewLine + "0. {7}";
-            string teams = string.Format(topMenu, "Man City", "Tottenham", "Inter Milan", "Dortmund",
+            return string.Format(teamMenu, "Man City", "Tottenham", "Inter Milan", "Dortmund",
                 "Schalke 04",
                 "Athletico Madrid",
                 "Valencia", "Go back");
-
-            return teams;
         }
         #endregion
         #region --First Processor--
@@ -81,66 +76,52 @@ namespace ObmeTo.Models
                     // key is declared in the first case and reused by the later ones. A C# switch
                     // shares one scope, so the later cases assign it without redeclaring it.
                     int key = int.Parse(ConfigurationManager.AppSettings["jf_AllSports"]);
-                    var na = UssdRepository.FindByCampaignId(key);
-                    var nacUrl = na.AccessURL;
                     // The second argument to GetSubscriptionObject is a fixed service tag, such as
                     // "sports" here. It differs from the configuration key name and must stay in
                     // step with whatever SubscribeUser expects.
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "sports", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "2":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_EPL"]);
-                    var na1 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl1 = na1.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl1,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "epl", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "3":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_LaLiga"]);
-                    var na2 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl2 = na2.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl2,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "laliga", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "4":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_SerieA"]);
-                    var na3 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl3 = na3.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl3,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "serieA", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "5":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Bundesliga"]);
-                    var na4 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl4 = na4.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl4,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "bundesliga", request.Operator),
                                 key);
-                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];;
+                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "6":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_GhAbroad"]);
-                    var na5 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl5 = na5.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl5,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "gpa", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "7":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_LocalLeague"]);
-                    var na6 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl6 = na6.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl6,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "gsn", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
@@ -175,81 +156,63 @@ namespace ObmeTo.Models
                     break;
                 case "1":
                     int key = int.Parse(ConfigurationManager.AppSettings["jf_ManUtd"]);
-                    var na = UssdRepository.FindByCampaignId(key);
-                    var nacUrl = na.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "manu", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "2":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Barca"]);
-                    var na1 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl1 = na1.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl1,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "barcelona", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "3":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_RealMadrid"]);
-                    var na2 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl2 = na2.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl2,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "realmadrid", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "4":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Chelsea"]);
-                    var na3 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl3 = na3.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl3,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "chelsea", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "5":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Arsenal"]);
-                    var na4 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl4 = na4.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl4,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "arsenal", request.Operator),
                                 key);
-                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];;
+                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "6":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Liverpool"]);
-                    var na5 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl5 = na5.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl5,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "liverpool", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "7":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_AcMilan"]);
-                    var na6 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl6 = na6.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl6,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "acmilan", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "8":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Bayern"]);
-                    var na7 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl7 = na7.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl7,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "bayern", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "9":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Juventus"]);
-                    var na8 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl8 = na8.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl8,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "juventus", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
@@ -279,45 +242,35 @@ namespace ObmeTo.Models
                 
                 case "1":
                     int key = int.Parse(ConfigurationManager.AppSettings["jf_ManCity"]);
-                    var na = UssdRepository.FindByCampaignId(key);
-                    var nacUrl = na.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "mancity", request.Operator),
                                 key);
-                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"]; ;
+                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "2":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Tottenham"]);
-                    var na1 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl1 = na1.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl1,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "tottenham", request.Operator),
                                 key);
-                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"]; ;
+                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "3":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_InterMilan"]);
-                    var na2 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl2 = na2.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl2,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "intermilan", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "4":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Dortmund"]);
-                    var na3 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl3 = na3.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl3,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "dortmund", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "5":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Schalke"]);
-                    var na4 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl4 = na4.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl4,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "schalke", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
@@ -326,21 +279,17 @@ namespace ObmeTo.Models
                     // The configuration key and the tag both use the spelling "Athletico". They
                     // must match the stored campaign setting exactly as written.
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Athletico"]);
-                    var na5 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl5 = na5.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl5,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "athleticomadrid", request.Operator),
                                 key);
-                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];;
+                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "7":
                     key = int.Parse(ConfigurationManager.AppSettings["jf_Valencia"]);
-                    var na6 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl6 = na6.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl6,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "valencia", request.Operator),
                                 key);
-                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];;
+                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 
             }

@@ -27,13 +27,11 @@ namespace ObmeTo.Models
         /// </summary>
         public static string GetTopMenu()
         {
-            var menu = string.Format("Welcome to JALDATIX Mobile Services. Select a number to continue" + Environment.NewLine +
+            return string.Format("Welcome to JALDATIX Mobile Services. Select a number to continue" + Environment.NewLine +
                                         "1. {0}" + Environment.NewLine +
                                         "2. {1}" + Environment.NewLine +
                                         "3. {2}",
                     "Xcite Your Fon", "Adults Only", "Mobi Style");
-
-            return menu;
         }
 
         /// <summary>
@@ -264,8 +262,8 @@ namespace ObmeTo.Models
                     break;
                 case "3":
                     campaignId = int.Parse(ConfigurationManager.AppSettings["jaldatix_Screensavers"]);
-                    var accessUrl4 = UssdRepository.FindByCampaignId(campaignId).AccessURL;
-                    response.Message = Ops.SubscribeUser(accessUrl4, Ops.GetSubscriptionObject(request.Mobile, "view", request.Operator), campaignId);
+                    var accessUrl3 = UssdRepository.FindByCampaignId(campaignId).AccessURL;
+                    response.Message = Ops.SubscribeUser(accessUrl3, Ops.GetSubscriptionObject(request.Mobile, "view", request.Operator), campaignId);
                     response.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
             }

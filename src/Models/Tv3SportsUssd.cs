@@ -27,9 +27,7 @@ namespace ObmeTo.Models
                              "1. {0}" + Environment.NewLine + "2. {1}" + Environment.NewLine +
                              "3. {2}" + Environment.NewLine +
                              "4. {3}";
-            string sports = string.Format(topMenu, "English League", "UEFA Champions League", "All Sports", "Breaking News");
-
-            return sports;
+            return string.Format(topMenu, "English League", "UEFA Champions League", "All Sports", "Breaking News");
         }
         #endregion
         #region --First Processor--
@@ -44,38 +42,30 @@ namespace ObmeTo.Models
             {
                 case "1":
                     int key = int.Parse(ConfigurationManager.AppSettings["jaldatix_EPL"]);
-                    var na = UssdRepository.FindByCampaignId(key);
-                    var nacUrl = na.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "epl", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "2":
                     key = int.Parse(ConfigurationManager.AppSettings["jaldatix_ChampsLge"]);
-                    var na1 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl1 = na1.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl1,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "uefa", request.Operator),
                                 key);
-                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];;
+                    ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "3":
                     key = int.Parse(ConfigurationManager.AppSettings["jaldatix_AllSports"]);
-                    var na2 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl2 = na2.AccessURL;
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl2,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "sports", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                     break;
                 case "4":
                     key = int.Parse(ConfigurationManager.AppSettings["jaldatix_OtherNews"]);
-                    var na3 = UssdRepository.FindByCampaignId(key);
-                    var nacUrl3 = na3.AccessURL;
                     // The "Breaking News" item reads the jaldatix_OtherNews setting and is tagged
                     // "news".
-                    ussdResponse.Message = Ops.SubscribeUser(nacUrl3,
+                    ussdResponse.Message = Ops.SubscribeUser(UssdRepository.FindByCampaignId(key).AccessURL,
                                 Ops.GetSubscriptionObject(request.Mobile, "news", request.Operator),
                                 key);
                     ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
