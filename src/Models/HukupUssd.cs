@@ -21,11 +21,10 @@ namespace ObmeTo.Models
          readonly Operations ops = new Operations();
          public string HukupReg()
          {
-             var str = string.Format("Welcome. Let's chat; tell us a bit about yourself. You are? {0}{1}{2}{3}", Environment.NewLine,
+             return string.Format("Welcome. Let's chat; tell us a bit about yourself. You are? {0}{1}{2}{3}", Environment.NewLine,
                  "1. I am a guy",
                  Environment.NewLine,
                  "2. I am a lady");
-             return str;
          } 
          /// <summary>
          /// The text has ten placeholders and ten arguments, {0} to {9}. "5. More" lands in {9}.
@@ -34,7 +33,7 @@ namespace ObmeTo.Models
          /// </summary>
          public string HukupRegMaleDesc()
          {
-             var str = string.Format("Choose what best describes you/press 0 to go back. {0}{1}{2}{3}{4}{5}{6}{7}{8}{9}", Environment.NewLine,
+             return string.Format("Choose what best describes you/press 0 to go back. {0}{1}{2}{3}{4}{5}{6}{7}{8}{9}", Environment.NewLine,
                  "1. Short, dark, attractive",
                  Environment.NewLine,
                  "2. Short, fair, attractive",
@@ -44,11 +43,10 @@ namespace ObmeTo.Models
                  "4. Average height, fair",
                  Environment.NewLine,
                  "5. More");
-             return str;
          }
          public string HukupRegFemaleDesc()
          {
-             var str = string.Format("Choose what best describes you/press 0 to go back. {0}{1}{2}{3}{4}{5}{6}{7}{8}{9}", Environment.NewLine,
+             return string.Format("Choose what best describes you/press 0 to go back. {0}{1}{2}{3}{4}{5}{6}{7}{8}{9}", Environment.NewLine,
                  "1. Short, dark, gorgeous",
                  Environment.NewLine,
                  "2. Short, fair, gorgeous",
@@ -58,7 +56,6 @@ namespace ObmeTo.Models
                  "4. Average height, fair",
                  Environment.NewLine,
                   "5. More");
-             return str;
          }
         /// <summary>
         /// The region numbers, 1 to 11, are what the caller types back. Reordering them changes
@@ -67,8 +64,7 @@ namespace ObmeTo.Models
         public string HukUpLoc()
          {
 
-             var str = "Great! Where do you live?" + Environment.NewLine + "1. Accra"+ Environment.NewLine + "2. Tema"+ Environment.NewLine + "3. Ashanti"+ Environment.NewLine + "4. Western"+ Environment.NewLine + "5. Eastern"+ Environment.NewLine + "6. Brong-Ahafo" + Environment.NewLine + "7. Volta" + Environment.NewLine + "8. Central" + Environment.NewLine + "9. Northern" + Environment.NewLine + "10. Upper East" + Environment.NewLine + "11. Upper West" + Environment.NewLine + "0. Go back";
-                return str;
+             return "Great! Where do you live?" + Environment.NewLine + "1. Accra"+ Environment.NewLine + "2. Tema"+ Environment.NewLine + "3. Ashanti"+ Environment.NewLine + "4. Western"+ Environment.NewLine + "5. Eastern"+ Environment.NewLine + "6. Brong-Ahafo" + Environment.NewLine + "7. Volta" + Environment.NewLine + "8. Central" + Environment.NewLine + "9. Northern" + Environment.NewLine + "10. Upper East" + Environment.NewLine + "11. Upper West" + Environment.NewLine + "0. Go back";
          }
         /// <summary>
         /// This screen continues the first description list at 6, so option 5 is never a
@@ -76,7 +72,7 @@ namespace ObmeTo.Models
         /// </summary>
         public string HukupRegMaleDescMore()
          {
-             var str = string.Format("{0}{1}{2}{3}{4}{5}{6}{7}{8}", "6. Dark and muscular",
+             return string.Format("{0}{1}{2}{3}{4}{5}{6}{7}{8}", "6. Dark and muscular",
                   Environment.NewLine,
                   "7. Fair and muscular",
                   Environment.NewLine,
@@ -85,11 +81,10 @@ namespace ObmeTo.Models
                   "9. Slim, tall, elegant",
                   Environment.NewLine,
                   "10. Slim and handsome");
-             return str;
         }
         public string HukupRegFemaleDescMore()
          {
-             var str = string.Format("{0}{1}{2}{3}{4}{5}{6}{7}{8}", "6. Dark and curvy",
+             return string.Format("{0}{1}{2}{3}{4}{5}{6}{7}{8}", "6. Dark and curvy",
                   Environment.NewLine,
                   "7. Fair and curvy",
                   Environment.NewLine,
@@ -98,7 +93,6 @@ namespace ObmeTo.Models
                   "9. Slim, tall, pretty",
                   Environment.NewLine,
                   "10. Slim and lovely");
-             return str;
         }
         /// <summary>
         /// Turns a menu reply into its description text. Keys 1 to 4 come from the first screen and
@@ -107,7 +101,7 @@ namespace ObmeTo.Models
         public static string GetMaleDescription(int key)
         {
             string desc = null;
-            Dictionary<int, string> dsDic = new Dictionary<int, string>()
+            Dictionary<int, string> descriptions = new Dictionary<int, string>()
         {
             {1,"Short, dark, attractive"},
             {2,"Short, fair, attractive"},
@@ -115,7 +109,7 @@ namespace ObmeTo.Models
             {4, "Average height, fair"}
 
         };
-            Dictionary<int, string> dsDic2 = new Dictionary<int, string>()
+            Dictionary<int, string> moreDescriptions = new Dictionary<int, string>()
         {
             {6,"Dark and muscular"},
             {7,"Fair and muscular"},
@@ -128,12 +122,11 @@ namespace ObmeTo.Models
             // two matches because dictionary keys are unique.
             if (key < 5)
             {
-                var elem = dsDic.SingleOrDefault(x => x.Key == key);
-                desc = elem.Value;
+                desc = descriptions.SingleOrDefault(x => x.Key == key).Value;
             }
             else if (key > 5)
             {
-                desc = dsDic2.SingleOrDefault(x => x.Key == key).Value;
+                desc = moreDescriptions.SingleOrDefault(x => x.Key == key).Value;
 
             }
 
@@ -146,7 +139,7 @@ namespace ObmeTo.Models
         public static string GetFemaleDescription(int key)
         {
             string desc = null;
-            Dictionary<int, string> dsDic = new Dictionary<int, string>()
+            Dictionary<int, string> descriptions = new Dictionary<int, string>()
         {
             {1,"Short, dark, gorgeous"},
             {2,"Short, fair, gorgeous"},
@@ -154,7 +147,7 @@ namespace ObmeTo.Models
             {4, "Average height, fair"}
 
         };
-            Dictionary<int, string> dsDic2 = new Dictionary<int, string>()
+            Dictionary<int, string> moreDescriptions = new Dictionary<int, string>()
         {
             {6,"Dark and curvy"},
             {7,"Fair and curvy"},
@@ -164,12 +157,11 @@ namespace ObmeTo.Models
         };
             if (key < 5)
             {
-                var elem = dsDic.SingleOrDefault(x => x.Key == key);
-                desc = elem.Value;
+                desc = descriptions.SingleOrDefault(x => x.Key == key).Value;
             }
             else if (key > 5)
             {
-                desc = dsDic2.SingleOrDefault(x => x.Key == key).Value;
+                desc = moreDescriptions.SingleOrDefault(x => x.Key == key).Value;
 
             }
 
@@ -258,8 +250,8 @@ namespace ObmeTo.Models
             {
                 // This looks up by SessionId and throws NullReferenceException if no stored
                 // session exists.
-                String session1 = UssdRepository.FindByUserSession(request.SessionId).UserSession;
-                ussdResponse.Message = ops.ProcessHukup(session1, request).Message;
+                String userSession = UssdRepository.FindByUserSession(request.SessionId).UserSession;
+                ussdResponse.Message = ops.ProcessHukup(userSession, request).Message;
                 ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                 return ussdResponse;
             }
@@ -293,8 +285,7 @@ namespace ObmeTo.Models
         //Process Huk Up 1st Level
         public string HukupOne()
         {
-            var str = "Welcome to Huk-Up; a fun way to meet people, find love/make friends. Only for over 18's. Select option below:" + Environment.NewLine + "1. Tell us about yourself" + Environment.NewLine +"2.  Meet  singles";
-            return str ;
+            return "Welcome to Huk-Up; a fun way to meet people, find love/make friends. Only for over 18's. Select option below:" + Environment.NewLine + "1. Tell us about yourself" + Environment.NewLine +"2.  Meet  singles";
         }
         /// <summary>
         /// This is the top Huk-Up menu. "0" shows the welcome screen again, "1" starts the
@@ -370,14 +361,14 @@ namespace ObmeTo.Models
             var ussdResponse = new UssdResponse();
             if (session.FirstLevel == "1" && string.IsNullOrEmpty(session.FourthLevel))
             {
-                String session1 = UssdRepository.FindUssdEntry(session.UserSession).EntryOne;
-                switch (session1)
+                String gender = UssdRepository.FindUssdEntry(session.UserSession).EntryOne;
+                switch (gender)
                 {
                     case "Man":
-                        ussdResponse.Message = ops.HukUpFive(session1);
+                        ussdResponse.Message = ops.HukUpFive(gender);
                         break;
                     case "Woman":
-                        ussdResponse.Message = ops.HukUpFive(session1);
+                        ussdResponse.Message = ops.HukUpFive(gender);
                         break;
                     
                 }
@@ -389,16 +380,16 @@ namespace ObmeTo.Models
             // runs once FourthLevel is filled and FifthLevel is still empty. It ends the session.
             if (session.FirstLevel == "1" && string.IsNullOrEmpty(session.FifthLevel))
             {
-                String session1 = UssdRepository.FindByUserSession(request.SessionId).UserSession;
-                ussdResponse.Message = ops.ProcessHukup(session1, request).Message;
+                String userSession = UssdRepository.FindByUserSession(request.SessionId).UserSession;
+                ussdResponse.Message = ops.ProcessHukup(userSession, request).Message;
                 ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                 return ussdResponse;
             }
             // Here the singles description menu is picked by the caller's own stored gender.
             if (session.FirstLevel == "2" && string.IsNullOrEmpty(session.FourthLevel))
             {
-                String session1 = UssdRepository.FindUssdEntry(session.UserSession).EntryOne;
-                switch (session1)
+                String gender = UssdRepository.FindUssdEntry(session.UserSession).EntryOne;
+                switch (gender)
                 {
                     case "Man":
                         ussdResponse.Message = ops.HukUpSinglesMaleDescription();
@@ -414,8 +405,8 @@ namespace ObmeTo.Models
             }
             if (session.FirstLevel == "2" && string.IsNullOrEmpty(session.FifthLevel))
             {
-                String session1 = UssdRepository.FindByUserSession(request.SessionId).UserSession;
-                ussdResponse.Message = ops.ProcessHukupSingles(session1, request).Message;
+                String userSession = UssdRepository.FindByUserSession(request.SessionId).UserSession;
+                ussdResponse.Message = ops.ProcessHukupSingles(userSession, request).Message;
                 ussdResponse.Type = ConfigurationManager.AppSettings["UssdRelease"];
                 return ussdResponse;
             }
