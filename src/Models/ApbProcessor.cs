@@ -506,12 +506,12 @@ namespace ObmeTo.Models
                                                 int.Parse(ConfigurationManager.AppSettings["otherLive"])
                                               };
             
-            foreach (var item in campaigns)
+            foreach (var campaign in campaigns)
             {
                 // Get users who subscribed to the live campaign
-                var users = this.ussdRepository.FindUsersByCampaign(item);
+                var users = this.ussdRepository.FindUsersByCampaign(campaign);
 
-                foreach (var data1 in data)
+                foreach (var item in data)
                 {
                     // Each live campaign is billed on its own. Recording needs more than 10
                     // successes within a single campaign, e.g. 11 in one campaign and not 6 plus 6
@@ -522,11 +522,11 @@ namespace ObmeTo.Models
                         // Bill Users
                         var obj = new OutboundObject
                         {
-                            ClientId = item.ToString(CultureInfo.InvariantCulture),
-                            Message = data1.NewsItem,
+                            ClientId = campaign.ToString(CultureInfo.InvariantCulture),
+                            Message = item.NewsItem,
                             NetworkId = user.NetworkID,
                             PhoneNumber = user.PhoneNumber,
-                            SenderId = this.ussdRepository.FindCampaign(item).SenderID
+                            SenderId = this.ussdRepository.FindCampaign(campaign).SenderID
                         };
 
                         if (this.BillUser(obj))
@@ -539,7 +539,7 @@ namespace ObmeTo.Models
                     if (totalCount > 10)
                     {
                         // Save Bullet news to DB
-                        this.ussdRepository.AddContent(new ApbContent { Data = data1.NewsItem, DateEntered = DateTime.Now, ItemDesc = data1.Method, ItemId = data1.NewsId });
+                        this.ussdRepository.AddContent(new ApbContent { Data = item.NewsItem, DateEntered = DateTime.Now, ItemDesc = item.Method, ItemId = item.NewsId });
                     }
                 }
             }
@@ -638,18 +638,18 @@ namespace ObmeTo.Models
                 {
                     // Falls back to the exception text when the gateway sent no response body, for
                     // example on a timeout or DNS failure.
-                    string responseReader = e.Message;
+                    string responseText = e.Message;
                     if (e.Response != null)
                     {
                         using (var reader = new StreamReader(e.Response.GetResponseStream()))
                         {
-                            responseReader = reader.ReadToEnd();
+                            responseText = reader.ReadToEnd();
                         }
                     }
 
                     // Elmah's FromCurrentContext needs an HttpContext, so this path relies on
                     // being called inside a web request.
-                    Elmah.ErrorSignal.FromCurrentContext().Raise(new Exception(string.Format("GET: <{0}> - Response: <{1}>", urlString, responseReader)));
+                    Elmah.ErrorSignal.FromCurrentContext().Raise(new Exception(string.Format("GET: <{0}> - Response: <{1}>", urlString, responseText)));
                 }
             }
 
@@ -684,10 +684,9 @@ namespace ObmeTo.Models
             message = char.ToUpper(message[0]) + message.Substring(1);
 
             // 160 char limit
-            int number = message.Length;
             // Only messages over 160 characters, one standard SMS segment, are cut and get the "
             // ..." suffix, to 160 characters with it.
-            if (number > 160)
+            if (message.Length > 160)
             {
                 message = message.Substring(0, 156);
                 message = message + " ...";
@@ -900,9 +899,7 @@ namespace ObmeTo.Models
             var apbCall = (HttpWebRequest)WebRequest.Create(url);
             // GetResponse throws WebException on non-success status codes. The caller owns the
             // returned response and its stream.
-            var res = (HttpWebResponse)apbCall.GetResponse();
-
-            return res;
+            return (HttpWebResponse)apbCall.GetResponse();
         }
 
         /// <summary>
