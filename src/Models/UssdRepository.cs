@@ -120,14 +120,12 @@ namespace ObmeTo.Models
 
         public UssdSession FindById(int sessionId)
         {
-            var model = context.UssdSessions.SingleOrDefault(x => x.SessionId == sessionId);
-            return model;
+            return context.UssdSessions.SingleOrDefault(x => x.SessionId == sessionId);
         }
 
         public UssdSession FindByUserSession(string session)
         {
-            var model = context.UssdSessions.SingleOrDefault(x => x.UserSession == session);
-            return model;
+            return context.UssdSessions.SingleOrDefault(x => x.UserSession == session);
         }
 
         /// <summary>
@@ -241,7 +239,7 @@ namespace ObmeTo.Models
             {
                 context.SubmitChanges();
             }
-            catch (System.Data.Linq.ChangeConflictException changeConflictException)
+            catch (System.Data.Linq.ChangeConflictException)
             {
                 foreach (var conflict in context.ChangeConflicts)
                 {
@@ -299,11 +297,7 @@ namespace ObmeTo.Models
 
         public UssdEntry FindUssdEntry(string userSession)
         {
-            var model =
-                context.UssdEntries.SingleOrDefault(
-                    x => x.UserSession == userSession);
-
-            return model;
+            return context.UssdEntries.SingleOrDefault(x => x.UserSession == userSession);
         }
 
         /// <summary>
