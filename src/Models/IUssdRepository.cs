@@ -8,7 +8,7 @@ namespace ObmeTo.Models
         IQueryable<UssdSession> All();
         void Insert(UssdSession entry);
         /// <summary>
-        /// level selects which stored level (1 to 3 in the handlers) receives sessionLevel.
+        /// level selects which stored level (1 to 8 in the handlers) receives sessionLevel.
         /// </summary>
         void Update(string sessionId, int level, string sessionLevel);
         void UpdateMany(string sessionId);
